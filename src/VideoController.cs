@@ -88,6 +88,7 @@ public class VideoController : MonoBehaviour
     void ReadyFinish(VideoPlayer m_videoplayer)
     {
         transform.GetComponent<MeshRenderer>().enabled = true;
+        _isConle = true;
     }
 
     /// <summary>
