@@ -53,6 +53,7 @@ namespace UnityEngine
             Time.frameCount = 0;
             Input.pressed = false;
             Quit = false;
+            PlayerPrefs.loadedFrom = null;
             Application.targetFrameRate = -1;
         }
     }
@@ -69,7 +70,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, int> values;
-        static string loadedFrom;
+        internal static string loadedFrom;
         static string File => Path.Combine(Engine.Storage, "prefs");
 
         static Dictionary<string, int> Values()
