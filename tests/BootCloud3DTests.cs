@@ -123,7 +123,7 @@ public class BootCloud3DTests : Phone
         Assert.Equal("http://h/robot/android/model", url);
         Assert.False(m.CheckDownload("http://h/a.mp4", FileType.VIDEO, out url));
         Assert.Equal("http://h/a.mp4", url);
-        Application.platform = RuntimePlatform.LinuxPlayer;
+        Application.platform = RuntimePlatform.IPhonePlayer;
         Assert.False(m.CheckDownload("http://h/robot", FileType.MODEL, out url));
         Assert.Equal("http://h/robot/ios/model", url);
         var cached = Path.Combine(Application.temporaryCachePath, "TempAb", "robot");
