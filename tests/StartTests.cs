@@ -6,7 +6,7 @@ public class StartTests : Phone
     [Fact]
     public void ExampleDownloadsTheModelShowsTheScreenAndEndsWhenTheNativeAppTakesControlBack()
     {
-        var start = new ProcessStartInfo("dotnet", $"Example.dll zh-Hans {Model("robot")}")
+        var start = new ProcessStartInfo("dotnet", $"{System.AppContext.BaseDirectory}Example.dll zh-Hans {Model("robot")}")
         { RedirectStandardInput = true, RedirectStandardOutput = true, Environment = { ["TMPDIR"] = storage } };
         using var run = Process.Start(start);
         run.StandardInput.Write("send Manager jumpSLAM\nwait 1\nscreen\nfly\nsend Nobody x\nsend DownLoad jumpNative\nscreen\n");
