@@ -17,6 +17,7 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         public static bool Quit { get; internal set; }
         public static IEnumerable<GameObject> Objects => objects.ToArray();
+        internal static IEnumerable<Component> components => objects.SelectMany(o => o.components);
 
         // Calls a script as Unity does: an exception is logged and the player goes on.
         internal static void Run(Action call)
@@ -27,7 +28,7 @@ namespace UnityEngine
 
         static int Order(Behaviour b) => b.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0;
 
-        static Behaviour[] Live() => objects.SelectMany(o => o.components).OfType<Behaviour>().Where(b => b.live).OrderBy(Order).ToArray();
+        static Behaviour[] Live() => components.OfType<Behaviour>().Where(b => b.live).OrderBy(Order).ToArray();
 
         public static void Frame()
         {
@@ -36,7 +37,7 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             foreach (var b in Live()) if (!b.started && b.live) { b.started = true; b.Send("Start"); }
             foreach (var b in Live()) if (b.live) b.Send("Update");
-            foreach (var m in objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToArray()) if (!m.destroyed) m.Tick();
+            foreach (var m in components.OfType<MonoBehaviour>().ToArray()) if (!m.destroyed) m.Tick();
             foreach (var b in Live()) if (b.live) b.Send("LateUpdate");
         }
 
@@ -45,7 +46,7 @@ namespace UnityEngine
         public static void Move(float x, float y) => Input.mousePosition = new Vector3(x, y, 0);
         public static void Release() => Input.pressed = false;
 
-        // A new phone: every object gone, the clock and the player reset.
+        // A new run of the player: every object gone, the clock reset, PlayerPrefs read from disk again.
         public static void Reset()
         {
             foreach (var o in objects.ToArray()) if (o.transform.parent == null) Object.Destroy(o);

@@ -11,7 +11,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public static Camera main => Engine.objects.SelectMany(o => o.components).OfType<Camera>().FirstOrDefault(c => c.live);
+        public static Camera main => Engine.components.OfType<Camera>().FirstOrDefault(c => c.live);
 
         float HalfHeight(float z) => z * MathF.Tan(fieldOfView * MathF.PI / 360);
         static float Aspect => (float)Screen.width / Screen.height;

@@ -66,7 +66,7 @@ namespace UnityEngine.EventSystems
         void OnEnable() => current = this;
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) =>
-            raycastResults.AddRange(Engine.objects.SelectMany(o => o.components).OfType<UI.Graphic>()
+            raycastResults.AddRange(Engine.components.OfType<UI.Graphic>()
                 .Where(g => g.Holds(eventData.position)).Select(g => new RaycastResult { gameObject = g.gameObject }));
 
         public bool IsPointerOverGameObject()
