@@ -81,15 +81,15 @@ public class DownLoad : MonoBehaviour
     void OnEnable()
     {
         LeanTouch.OnFingerDown += OnFingerDown;
+        // Registered in OnEnable and removed in OnDisable, so a disabled and re-enabled object
+        // handles downloads again.
+        EventManager.Register(EventTypeEnum.DOWNLOAD_OVER, InstanceModel);
+        EventManager.Register(EventTypeEnum.DOWNLOAD_ERROR, DownLoadError);
     }
 
     void Awake()
     {
         instance = this;
-        // Registered in Awake but removed in OnDisable, so after the object is disabled and
-        // enabled again these handlers stay detached.
-        EventManager.Register(EventTypeEnum.DOWNLOAD_OVER, InstanceModel);
-        EventManager.Register(EventTypeEnum.DOWNLOAD_ERROR, DownLoadError);
     }
 
     void OnDisable()

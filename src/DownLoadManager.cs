@@ -108,7 +108,7 @@ public class DownLoadManager : MonoBehaviour
     #region 下载
     /// <summary>
     /// Any bundle still loaded from the previous download is unloaded first, keeping its loaded
-    /// objects, so a new request can replace it.
+    /// objects, and that request is disposed, so a new request can replace it.
     /// </summary>
     public IEnumerator DownloadFile(string urlPath, bool _needSave, FileType type)
     {
@@ -120,6 +120,7 @@ public class DownLoadManager : MonoBehaviour
                 {
                     bundle.assetBundle.Unload(false);
                 }
+                bundle.Dispose();
                 bundle = null;
             }
 

@@ -15,7 +15,7 @@ public class RotateChan : MonoBehaviour
     {
         // Rotates only while exactly one finger is down and the pointer is not over UI, so
         // two-finger gestures and button taps do not spin the model.
-        if (LeanTouch.Fingers.Count == 1 && !EventSystem.current.IsPointerOverGameObject())
+        if (LeanTouch.Fingers.Count == 1 && !EventSystem.current.IsPointerOverGameObject() && !IsPointerOverUIObject())
         {
             if (Input.GetMouseButtonDown(0))
             {

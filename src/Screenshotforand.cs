@@ -21,10 +21,10 @@ public class Screenshotforand : MonoBehaviour
 
     IEnumerator ShootPhoto()
     {
-        // The canvas is hidden and one frame is yielded so the capture holds only the camera view,
-        // without the buttons.
+        // The canvas is hidden and the end of the frame is awaited so the capture holds only the
+        // camera view, without the buttons, read while the frame is drawn.
         ui.enabled = false;
-        yield return null;
+        yield return new WaitForEndOfFrame();
         System.DateTime _now = System.DateTime.Now;
         string times;
         // The timestamp uses the current culture's format, and only '/' is replaced, so any other
@@ -41,6 +41,7 @@ public class Screenshotforand : MonoBehaviour
             screenShot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
             screenShot.Apply();
             byte[] bytes = screenShot.EncodeToPNG();
+            Destroy(screenShot);
             string paths = "/sdcard/DCIM/ARphoto";
             if (!Directory.Exists(paths))
             {

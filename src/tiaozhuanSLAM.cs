@@ -21,16 +21,20 @@ public class tiaozhuanSLAM : MonoBehaviour
 
     private void Awake()
     {
-        // Registering before raising the event makes this object apply the current language
-        // straight away in Awake.
-        EventManager.Register(EventTypeEnum.CHANGE_LANGUAGE, lagChange);
+        // The event raised here is handled at the next LateUpdate, after OnEnable has registered,
+        // so this object applies the current language straight away.
         EventManager.Instance.InvokeEvent(EventTypeEnum.CHANGE_LANGUAGE, null);
+    }
+
+    private void OnEnable()
+    {
+        EventManager.Register(EventTypeEnum.CHANGE_LANGUAGE, lagChange);
     }
 
     private void OnDisable()
     {
-        // Unregistering in OnDisable pairs with Awake, so after a disable and re-enable the
-        // handler is not registered again.
+        // Unregistering in OnDisable pairs with OnEnable, so a re-enabled object hears language
+        // changes again.
         EventManager.UnRegister(EventTypeEnum.CHANGE_LANGUAGE, lagChange);
     }
 

@@ -51,6 +51,9 @@ public class EventManagerTests : Phone
         Assert.Equal(13, heard);
         Frames(1);
         Assert.Equal(113, heard);
+        EventManager.Instance.PerformEvent(p => EventManager.Instance.PerformEvent(q => heard++, p, 0), param, 0);
+        Frames(3);
+        Assert.Equal(114, heard);
     }
 
     IEnumerator Coro(EventParam param)

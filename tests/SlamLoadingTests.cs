@@ -134,6 +134,8 @@ public class SlamLoadingTests : Phone
         Send("Manager", "jumpSLAM");
         Frames(1);
         Assert.Equal("Network exception, please check your network connection", Get<Text>("NetworkText").text);
+        Find("tiaozhuanSLAM").SetActive(false);
+        Find("tiaozhuanSLAM").SetActive(true);
         Get<LanguageManager>("Manager").ChangeLanguage("zh-Hant");
         Assert.StartsWith("Network", Get<Text>("NetworkText").text);
         Frames(1);

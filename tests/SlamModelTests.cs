@@ -59,8 +59,14 @@ public class SlamModelTests : Phone
         Assert.Equal(0, Models);
         Tap(300, 700);
         Assert.Equal(1, Models);
+        Find("DownLoad").SetActive(false);
+        Find("DownLoad").SetActive(true);
         d.LoadModel(Model("ship"));
         Assert.Equal(0, Models);
+        Until(() => !Find("Slider").activeSelf);
+        Frames(1);
+        Tap(300, 700);
+        Assert.Equal(1, Models);
     }
 
     [Fact]
@@ -124,9 +130,14 @@ public class SlamModelTests : Phone
     public void ScreenshotWritesAPngOfTheScreenIndexesItAndShowsThePromptForTwoSeconds()
     {
         Slam();
+        var errors = new StringWriter();
+        var stderr = Console.Error;
+        Console.SetError(errors);
         Send("Screenshot", "Shoot");
         Assert.False(Get<Canvas>("Canvas").enabled);
         Frames(1);
+        Console.SetError(stderr);
+        Assert.Equal("", errors.ToString());
         Assert.True(Get<Canvas>("Canvas").enabled);
         Assert.True(Find("SavePrompt").activeSelf);
         var path = MediaScannerConnection.Gallery.Last();

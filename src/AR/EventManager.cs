@@ -54,7 +54,9 @@ namespace AR
 
         private void Awake()
         {
-            ClearAllEventHandler();
+            // Handlers that another object's Awake registered first (through Instance) are kept.
+            if (instance != this)
+                ClearAllEventHandler();
         }
 
         private void ClearAllEventHandler()
@@ -92,7 +94,9 @@ namespace AR
             float delta = Time.deltaTime;
             finishedperformEventTaskDataList.Clear();
 
-            foreach (var task_data in performEventTaskDataList)
+            // A copy is walked, so a handler may schedule another task; that one waits for the
+            // next frame.
+            foreach (var task_data in performEventTaskDataList.ToArray())
             {
                 task_data.delayTime -= delta;
                 if (task_data.delayTime <= 0)

@@ -202,11 +202,13 @@ namespace UnityEngine
             coroutines.Add(r);
         }
 
-        internal void Tick()
+        // endOfFrame: only the coroutines waiting on WaitForEndOfFrame step, and then no Invoke runs.
+        internal void Tick(bool endOfFrame)
         {
             foreach (var r in coroutines.ToArray())
-                if (r.frame < Time.frameCount && Time.time >= r.until && (!(r.wait is WWW www) || www.isDone) && coroutines.Contains(r))
-                    Step(r);
+                if (r.wait is WaitForEndOfFrame ? endOfFrame : !endOfFrame && r.frame < Time.frameCount && Time.time >= r.until && (!(r.wait is WWW www) || www.isDone))
+                    if (coroutines.Contains(r)) Step(r);
+            if (endOfFrame) return;
             foreach (var i in invokes.ToArray())
                 if (Time.time >= i.time) { invokes.Remove(i); Send(i.method); }
         }
@@ -250,6 +252,8 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
+
+    public class WaitForEndOfFrame { }
 
     public static class Debug
     {

@@ -11,7 +11,7 @@ namespace UnityEngine
     public static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static bool building;
+        internal static bool building, drawing;
         // The phone's storage: cache folder and PlayerPrefs file.
         public static string Storage = Path.Combine(Path.GetTempPath(), "phone");
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
@@ -37,8 +37,12 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             foreach (var b in Live()) if (!b.started && b.live) { b.started = true; b.Send("Start"); }
             foreach (var b in Live()) if (b.live) b.Send("Update");
-            foreach (var m in components.OfType<MonoBehaviour>().ToArray()) if (!m.destroyed) m.Tick();
+            foreach (var m in components.OfType<MonoBehaviour>().ToArray()) if (!m.destroyed) m.Tick(false);
             foreach (var b in Live()) if (b.live) b.Send("LateUpdate");
+            // The frame is drawn: coroutines waiting for its end run now.
+            drawing = true;
+            foreach (var m in components.OfType<MonoBehaviour>().ToArray()) if (!m.destroyed) m.Tick(true);
+            drawing = false;
         }
 
         // One finger on the screen, in pixels, as Input reports it.

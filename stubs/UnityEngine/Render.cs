@@ -46,8 +46,12 @@ namespace UnityEngine
             pixels = new byte[width * height * 3];
         }
 
-        // The frame is blank: the pixels stay black.
-        public void ReadPixels(Rect source, int destX, int destY) { }
+        // The frame is blank: the pixels stay black. Outside the frame's drawing Unity reads nothing
+        // and logs an error.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            if (!Engine.drawing) Console.Error.WriteLine("ReadPixels was called to read pixels from system frame buffer, while not inside drawing frame.");
+        }
         public void Apply() { }
 
         public byte[] EncodeToPNG()

@@ -23,6 +23,9 @@ namespace UnityEngine
         public float progress => done ? 1 : total > 0 ? (float)Interlocked.Read(ref received) / total : 0;
         public AssetBundle assetBundle => bundle ??= error == null ? AssetBundle.Parse(bytes) : null;
 
+        // Frees the downloaded data.
+        public void Dispose() => bytes = new byte[0];
+
         public WWW(string url) => Task.Run(async () =>
         {
             try
