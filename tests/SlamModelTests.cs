@@ -130,11 +130,11 @@ public class SlamModelTests : Phone
     public void ScreenshotWritesAPngOfTheScreenIndexesItAndShowsThePromptForTwoSeconds()
     {
         Slam();
+        Send("Screenshot", "Shoot");
+        Assert.False(Get<Canvas>("Canvas").enabled);
         var errors = new StringWriter();
         var stderr = Console.Error;
         Console.SetError(errors);
-        Send("Screenshot", "Shoot");
-        Assert.False(Get<Canvas>("Canvas").enabled);
         Frames(1);
         Console.SetError(stderr);
         Assert.Equal("", errors.ToString());

@@ -202,15 +202,19 @@ namespace UnityEngine
             coroutines.Add(r);
         }
 
-        // endOfFrame: only the coroutines waiting on WaitForEndOfFrame step, and then no Invoke runs.
-        internal void Tick(bool endOfFrame)
+        internal void Tick()
         {
             foreach (var r in coroutines.ToArray())
-                if (r.wait is WaitForEndOfFrame ? endOfFrame : !endOfFrame && r.frame < Time.frameCount && Time.time >= r.until && (!(r.wait is WWW www) || www.isDone))
-                    if (coroutines.Contains(r)) Step(r);
-            if (endOfFrame) return;
+                if (!(r.wait is WaitForEndOfFrame) && r.frame < Time.frameCount && Time.time >= r.until && (!(r.wait is WWW www) || www.isDone) && coroutines.Contains(r))
+                    Step(r);
             foreach (var i in invokes.ToArray())
                 if (Time.time >= i.time) { invokes.Remove(i); Send(i.method); }
+        }
+
+        internal void EndOfFrame()
+        {
+            foreach (var r in coroutines.ToArray())
+                if (r.wait is WaitForEndOfFrame && coroutines.Contains(r)) Step(r);
         }
     }
 

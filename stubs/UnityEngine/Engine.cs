@@ -37,11 +37,11 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             foreach (var b in Live()) if (!b.started && b.live) { b.started = true; b.Send("Start"); }
             foreach (var b in Live()) if (b.live) b.Send("Update");
-            foreach (var m in components.OfType<MonoBehaviour>().ToArray()) if (!m.destroyed) m.Tick(false);
+            foreach (var m in components.OfType<MonoBehaviour>().ToArray()) if (!m.destroyed) m.Tick();
             foreach (var b in Live()) if (b.live) b.Send("LateUpdate");
             // The frame is drawn: coroutines waiting for its end run now.
             drawing = true;
-            foreach (var m in components.OfType<MonoBehaviour>().ToArray()) if (!m.destroyed) m.Tick(true);
+            foreach (var m in components.OfType<MonoBehaviour>().ToArray()) if (!m.destroyed) m.EndOfFrame();
             drawing = false;
         }
 
