@@ -8,8 +8,8 @@ namespace AR
 
     /// <summary>
     /// Queues events and dispatches them in LateUpdate rather than immediately, and also runs
-    /// delayed callbacks or coroutines. There are four event slots, one per EventTypeEnum value 0
-    /// to 3.
+    /// delayed callbacks or coroutines. There is one event slot per EventTypeEnum value below
+    /// EVENT_COUNT.
     /// </summary>
     public class EventManager : MonoBehaviour
     {
@@ -17,7 +17,7 @@ namespace AR
 
         // 事件数量
         public delegate void EventHandler(EventTypeEnum type, EventParam param);
-        private EventHandler[] allEventHandler = new EventHandler[4];
+        private EventHandler[] allEventHandler = new EventHandler[(int)EventTypeEnum.EVENT_COUNT];
 
         // 上一帧的所有事件集合（存储的会在下一帧分发出去）
         private List<EventInvokeData> curFrameEventInvokeDataList = new List<EventInvokeData>();
@@ -122,12 +122,12 @@ namespace AR
         }
 
         /// <summary>
-        /// Events outside the four slots are dropped silently.
+        /// Events outside the slots are dropped silently.
         /// </summary>
         public void InvokeEvent(EventTypeEnum type, EventParam param)
         {
             int eventIndex = (int)type;
-            if (eventIndex < 0 || eventIndex >= 4)
+            if (eventIndex < 0 || eventIndex >= (int)EventTypeEnum.EVENT_COUNT)
             {
                 return;
             }
@@ -166,7 +166,7 @@ namespace AR
         public void RealInvokeEvent(EventTypeEnum type, EventParam param)
         {
             int eventIndex = (int)type;
-            if (eventIndex < 0 || eventIndex >= 4)
+            if (eventIndex < 0 || eventIndex >= (int)EventTypeEnum.EVENT_COUNT)
             {
                 return;
             }
@@ -181,7 +181,7 @@ namespace AR
         private void RegisterEventHandler(EventTypeEnum type, EventHandler handler)
         {
             int eventIndex = (int)type;
-            if (eventIndex < 0 || eventIndex >= 4)
+            if (eventIndex < 0 || eventIndex >= (int)EventTypeEnum.EVENT_COUNT)
             {
                 return;
             }
@@ -200,7 +200,7 @@ namespace AR
         private void UnRegisterEventHandler(EventTypeEnum type, EventHandler handler)
         {
             int eventIndex = (int)type;
-            if (eventIndex < 0 || eventIndex >= 4)
+            if (eventIndex < 0 || eventIndex >= (int)EventTypeEnum.EVENT_COUNT)
             {
                 return;
             }
