@@ -219,7 +219,6 @@ public class DownLoad : MonoBehaviour
         // mobile; taps on UI never place the model.
         if (loaded && !displayed && !EventSystem.current.IsPointerOverGameObject() && !IsPointerOverUIObject())
         {
-            var screenPoint = obj.ScreenPosition;
             // The model is placed 10 units in front of the camera along the tap ray.
             var worldPoint = obj.GetWorldPosition(10, CurrentCamera);
 

@@ -5,8 +5,8 @@ public class ZhuiGuangDeng : MonoBehaviour
     public GameObject go;
     private void Update()
     {
-        var a = go.transform.rotation.eulerAngles;
+        var angles = go.transform.rotation.eulerAngles;
         // Copies pitch and yaw of go but keeps roll at zero.
-        transform.localRotation = Quaternion.Euler(a.x, a.y, 0);
+        transform.localRotation = Quaternion.Euler(angles.x, angles.y, 0);
     }
 }

@@ -41,9 +41,8 @@ public class tiaozhuanSLAM : MonoBehaviour
     //change display between Chinese and English
     public void lagChange(EventTypeEnum type, EventParam param)
     {
-        string a = LanguageManager.Language;
         // Any language code other than these three leaves the texts and images unchanged.
-        switch (a)
+        switch (LanguageManager.Language)
         {
             case "zh-Hans":
                 Debug.Log("==============================GET Chinese");
@@ -76,8 +75,8 @@ public class tiaozhuanSLAM : MonoBehaviour
 
         // The Java class and its static mActivity field must exist in the host app, or these calls
         // throw at runtime.
-        AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.galvara.arcard.view.activity.UnityActivity");
-        mActivity = UnityPlayer.GetStatic<AndroidJavaObject>("mActivity");
+        AndroidJavaClass mainClass = new AndroidJavaClass("com.galvara.arcard.view.activity.UnityActivity");
+        mActivity = mainClass.GetStatic<AndroidJavaObject>("mActivity");
         mActivity.Call("closeUnity");
     }
 
