@@ -52,11 +52,11 @@ public class DownLoadManager : MonoBehaviour
 
     /// <summary>
     /// The cache key is only the last path segment, so two URLs ending in the same name share one
-    /// cached file. This also sets file, which CreatFile later writes to.
+    /// cached file. This also sets file, which CreateFile later writes to.
     /// </summary>
     public bool CheckDownload(string urlPath, FileType type, out string realUrl)
     {
-        modleName = LoadName(urlPath);
+        modleName = GetFileName(urlPath);
         saveUrl = localUrl + '/' + modleName;
         file = new FileInfo(saveUrl);
         Debug.Log(saveUrl);
@@ -95,13 +95,12 @@ public class DownLoadManager : MonoBehaviour
     }
 
     /// <summary>
-    /// 加载名字
+    /// The URL's last path segment.
     /// </summary>
-    private string LoadName(string url)
+    private string GetFileName(string url)
     {
         string[] strs = url.Split('/');
-        string fileName = strs[strs.Length - 1];
-        return fileName;
+        return strs[strs.Length - 1];
 
     }
 
@@ -189,8 +188,7 @@ public class DownLoadManager : MonoBehaviour
             // come first for the same URL.
             if (_needSave)
             {
-                byte[] bytes = bundle.bytes;
-                CreatFile(bytes);
+                CreateFile(bundle.bytes);
             }
 
             param.SetFileType(type);
@@ -204,7 +202,7 @@ public class DownLoadManager : MonoBehaviour
     /// <summary>
     /// Creates the cache directory if needed and overwrites any existing file.
     /// </summary>
-    private void CreatFile(byte[] bytes)
+    private void CreateFile(byte[] bytes)
     {
         if (!Directory.Exists(file.DirectoryName))
             Directory.CreateDirectory(file.DirectoryName);
