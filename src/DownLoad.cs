@@ -53,9 +53,9 @@ public class DownLoad : MonoBehaviour
     /// Must be called before LoadModel; for any value other than zh-Hans, en or zh-Hant the texts
     /// and images are left as they were.
     /// </summary>
-    public void lagChange(string lage)
+    public void lagChange(string language)
     {
-        lag = lage;
+        lag = language;
     }
 
     /// <summary>
